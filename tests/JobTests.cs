@@ -20,12 +20,14 @@ public class JobTests
         }
     }
 
-    private static void RunUntil(Func<bool> done)
+    private static float RunUntil(Func<bool> done)
     {
+        float start = Time.time;
         for (int frame = 0; frame < 2000 && !done(); frame++)
         {
             Engine.Frame();
         }
+        return Time.time - start;
     }
 
     private static Scene Started()
@@ -57,9 +59,7 @@ public class JobTests
         Run(0.2f);
         Assert.Equal(typed + 10, scene.tutText.text.Length);
         RunUntil(() => scene.tutText.text.EndsWith("King Harlaus"));
-        float typedAt = Time.time;
-        RunUntil(() => scene.panicBar.activeSelf);
-        Assert.InRange(Time.time - typedAt, 3.95f, 4.1f);
+        Assert.InRange(RunUntil(() => scene.panicBar.activeSelf), 3.95f, 4.1f);
         Assert.Equal(0f, scene.tutText.color.a);
         Assert.True(scene.warBar.activeSelf && scene.texts.activeSelf && scene.indicators.activeSelf && scene.incrementDecrement.activeSelf);
         Assert.True(scene.catapultManager.activeSelf && scene.catapultManager2.activeSelf);
@@ -122,14 +122,13 @@ public class JobTests
         Scene scene = Started();
         scene.catapultManager.SetActive(false);
         scene.catapultManager2.SetActive(false);
-        float start = Time.time, before = 0f;
-        RunUntil(() =>
+        float before = 0f;
+        Assert.InRange(RunUntil(() =>
         {
             bool shown = Engine.All.Any(o => o.transform.parent == scene.feedbackParent);
             before = shown ? before : scene.bars.panicBar.fillAmount;
             return shown;
-        });
-        Assert.InRange(Time.time - start, 4.75f, 4.85f);
+        }), 4.75f, 4.85f);
         GameObject popUp = Engine.All.Single(o => o.transform.parent == scene.feedbackParent);
         int task = popUp.name[4] - '0';
         Assert.InRange(task, 1, 3);
@@ -208,9 +207,7 @@ public class JobTests
     public void CatapultsFireOnTheArcAndReachATarget()
     {
         Scene scene = Started();
-        float start = Time.time;
-        RunUntil(() => Under(scene.bulletParent, "Shot").Length > 0);
-        Assert.InRange(Time.time - start, 1.49f, 1.53f);
+        Assert.InRange(RunUntil(() => Under(scene.bulletParent, "Shot").Length > 0), 1.49f, 1.53f);
         Engine.Frame();
         GameObject[] shots = Under(scene.bulletParent, "Shot");
         Assert.Equal(2, shots.Length);
@@ -302,17 +299,13 @@ public class JobTests
     public void WarriorsComeAtTheSoldiersIntervalAndMarchLeft()
     {
         Scene scene = Started();
-        float start = Time.time;
-        RunUntil(() => Under(scene.warriorParent, "Warrior").Length > 0);
-        Assert.InRange(Time.time - start, 2.98f, 3.06f);
+        Assert.InRange(RunUntil(() => Under(scene.warriorParent, "Warrior").Length > 0), 2.98f, 3.06f);
         GameObject warrior = Under(scene.warriorParent, "Warrior")[0];
         Assert.Equal(-200f, warrior.transform.localScale.x);
         Run(1f);
         Assert.Equal(800f, warrior.transform.position.x, 0.5f);
         scene.resources.UpdateSoldierTask(1);
-        start = Time.time;
-        RunUntil(() => Under(scene.warriorParent, "Warrior").Length > 1);
-        Assert.InRange(Time.time - start, 1.98f, 2.06f);
+        Assert.InRange(RunUntil(() => Under(scene.warriorParent, "Warrior").Length > 1), 1.98f, 2.06f);
         Run(2.1f);
         Assert.False(warrior.activeInHierarchy);
     }
@@ -331,10 +324,8 @@ public class JobTests
         Assert.Equal(step > 0 ? -300f : 300f, villager.transform.localScale.x);
         RunUntil(() => animator.state != "VillagerWalkAnim");
         Assert.InRange(Time.time, 8f, 30.1f);
-        float drinkAt = Time.time;
         x = villager.transform.position.x;
-        RunUntil(() => animator.state == "VillagerWalkAnim");
-        Assert.InRange(Time.time - drinkAt, 0.98f, 1.06f);
+        Assert.InRange(RunUntil(() => animator.state == "VillagerWalkAnim"), 0.98f, 1.06f);
         Assert.Equal(x, villager.transform.position.x);
     }
 
