@@ -103,7 +103,7 @@ public static class Program
         {
             status.WriteLine(text.name + ": " + string.Join(" ", text.text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)));
         }
-        foreach (GameObject shown in Engine.All.Where(o => o.transform.parent != null && (o.transform.parent == scene.bulletParent || o.transform.parent == scene.warriorParent)).Concat(scene.villagers))
+        foreach (GameObject shown in Engine.All.Where(o => o.transform.parent == scene.bulletParent || o.transform.parent == scene.warriorParent).Concat(scene.villagers))
         {
             status.WriteLine(shown.name + " at " + Point(shown.transform.position));
         }

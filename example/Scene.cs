@@ -177,10 +177,10 @@ public class Scene
         catapult.catapultBullet = shot;
         catapult.bulletParent = bulletParent;
         float[] distances = { 40f, 80f, 140f, 240f };
+        float side = localX < 0f ? 1f : -1f;
         for (int i = 0; i < 4; i++)
         {
             float distance = distances[i];
-            float side = localX < 0f ? 1f : -1f;
             GameObject target = Make("Collision" + (i + 1), manager.transform, localX + side * distance, distance * Mathf.Tan(Mathf.PI / 3f) - 75f);
             targets.Add(Box(target, 20f, true));
             catapult.targetPos[i] = target.transform;

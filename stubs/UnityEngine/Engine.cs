@@ -60,10 +60,10 @@ namespace UnityEngine
             if (Camera.main != null)
             {
                 Vector3 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                SendAll(Colliders().Where(c => c.Holds(point.x, point.y)).SelectMany(c => c.gameObject.components).OfType<MonoBehaviour>(), "OnMouseOver");
+                SendAll(Active<Collider2D>().Where(c => c.Holds(point.x, point.y)).SelectMany(c => c.gameObject.components).OfType<MonoBehaviour>(), "OnMouseOver");
             }
             SendAll(behaviours, "Update");
-            foreach (Animator animator in All.SelectMany(o => o.components).OfType<Animator>().ToList())
+            foreach (Animator animator in Active<Animator>())
             {
                 animator.TakeTransition();
             }
@@ -109,9 +109,9 @@ namespace UnityEngine
             method?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
 
-        private static List<Collider2D> Colliders()
+        private static List<T> Active<T>()
         {
-            return All.SelectMany(o => o.components).OfType<Collider2D>().ToList();
+            return All.SelectMany(o => o.components).OfType<T>().ToList();
         }
 
         /// <summary>
@@ -121,13 +121,13 @@ namespace UnityEngine
         private static void StepPhysics()
         {
             float dt = Time.deltaTime;
-            foreach (Rigidbody2D body in All.SelectMany(o => o.components).OfType<Rigidbody2D>().ToList())
+            foreach (Rigidbody2D body in Active<Rigidbody2D>())
             {
                 body.velocity = new Vector2(body.velocity.x + (body.force.x + Physics2D.gravity.x) * dt, body.velocity.y + (body.force.y + Physics2D.gravity.y) * dt);
                 body.force = Vector2.zero;
                 body.transform.position += (Vector3)body.velocity * dt;
             }
-            List<Collider2D> colliders = Colliders();
+            List<Collider2D> colliders = Active<Collider2D>();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
