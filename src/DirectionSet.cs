@@ -10,6 +10,7 @@ public class DirectionSet : MonoBehaviour
     public GameObject fireAfterHit;
     private Vector3 mouseThrowDir;
     private bool clickedOnce = false;
+    private bool releasedOnce = false;
 
 
     // Start is called before the first frame update
@@ -25,14 +26,24 @@ public class DirectionSet : MonoBehaviour
         transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
         // The press is caught only while the pointer is over this collider, but the release is
-        // caught anywhere. The force is the world-space drag from press point to release point.
-        if (Input.GetMouseButtonUp(0) && clickedOnce)
+        // caught anywhere, in Update, and flings the shot at the next physics step. The force is the
+        // world-space drag from press point to release point.
+        if (releasedOnce)
         {
             mouseThrowDir = new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x - mouseThrowDir.x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y - mouseThrowDir.y);
             GetComponent<Rigidbody2D>().AddForce(mouseThrowDir * Time.deltaTime * 10000);
             clickedOnce = false;
+            releasedOnce = false;
         }
 
+    }
+
+    private void Update()
+    {
+        if (Input.GetMouseButtonUp(0) && clickedOnce)
+        {
+            releasedOnce = true;
+        }
     }
 
     private void OnMouseOver()

@@ -273,7 +273,7 @@ public class JobTests
         Input.mousePosition += new Vector3(50f, 0f, 0f);
         Input.mouseHeld = false;
         float speed = shot.GetComponent<Rigidbody2D>().velocity.x;
-        Engine.Frame();
+        Run(0.04f);
         Assert.InRange(shot.GetComponent<Rigidbody2D>().velocity.x - speed, 199f, 201f);
     }
 
