@@ -55,12 +55,12 @@ public class BarManagement : MonoBehaviour
 
         // Colour runs from green at fill 0 to red at fill 1. For example, fill 0.5 gives about
         // (128, 127, 0).
-        panicBarImage.color = new Color32((byte)Mathf.RoundToInt(panicBar.fillAmount * 255), (byte)(255 - Mathf.RoundToInt(panicBar.fillAmount * 255)), (byte)0, 255);
+        panicBarImage.color = new Color32((byte)Mathf.RoundToInt(panicBar.fillAmount * 255), (byte)(255 - Mathf.RoundToInt(panicBar.fillAmount * 255)), 0, 255);
 
         // warLevel is soldiers minus 2.4, so 0–2 soldiers shrink the bar and 3–4 grow it. With 4
         // soldiers the rate is 1.6 * 3 / 500 = 0.0096 per second, about 52 s from half to full.
         warBar.fillAmount += 3 * warLevel * Time.deltaTime / slowDownScale;
-        warBarImage.color = new Color32((byte)Mathf.RoundToInt(warBar.fillAmount * 255), (byte)(255 - Mathf.RoundToInt(warBar.fillAmount * 255)), (byte)0, 255);
+        warBarImage.color = new Color32((byte)Mathf.RoundToInt(warBar.fillAmount * 255), (byte)(255 - Mathf.RoundToInt(warBar.fillAmount * 255)), 0, 255);
 
         // WinGame and LoseGame disable this component, which stops these per-frame checks.
         if (warBar.fillAmount >= 1)
@@ -134,7 +134,6 @@ public class BarManagement : MonoBehaviour
     /// </summary>
     public void UpdateWarLevel()
     {
-        float soldierTask = resourceData.GetSoldierTask() - 2.4f;
-        warLevel = soldierTask;
+        warLevel = resourceData.GetSoldierTask() - 2.4f;
     }
 }
