@@ -101,31 +101,31 @@ public class BarManagement : MonoBehaviour
             popUp.transform.localPosition = targetPos[1].transform.localPosition + new Vector3(0, 200, -1000);
             // The int Random.Range excludes its upper bound, so the drop is n to 3n. With n = 3
             // that is 3–9, or 0.09–0.26 of the bar.
-            int randomState = Random.Range(breadTaskNum, 3 * breadTaskNum + 1);
-            popUp.transform.GetChild(1).GetComponent<Text>().text = "-" + randomState.ToString() + " PANIC!";
+            int panicDrop = Random.Range(breadTaskNum, 3 * breadTaskNum + 1);
+            popUp.transform.GetChild(1).GetComponent<Text>().text = "-" + panicDrop.ToString() + " PANIC!";
 
             Destroy(popUp, 3f);
-            panicBar.fillAmount -= randomState / 34f;
+            panicBar.fillAmount -= panicDrop / 34f;
         }
         else if (randomNum < 100 / weight * (panicLevel / breadTaskNum + panicLevel / faithTaskNum))
         {
             GameObject popUp = Instantiate(Icons[2], targetPos[2].transform.localPosition, Quaternion.identity, feedbackParent);
             popUp.transform.localPosition = targetPos[2].transform.localPosition + new Vector3(0, 200, -1000);
-            int randomState = Random.Range(faithTaskNum, 3 * faithTaskNum + 1);
-            popUp.transform.GetChild(1).GetComponent<Text>().text = "-" + randomState.ToString() + " PANIC!";
+            int panicDrop = Random.Range(faithTaskNum, 3 * faithTaskNum + 1);
+            popUp.transform.GetChild(1).GetComponent<Text>().text = "-" + panicDrop.ToString() + " PANIC!";
 
             Destroy(popUp, 3f);
-            panicBar.fillAmount -= randomState / 34f;
+            panicBar.fillAmount -= panicDrop / 34f;
         }
         else
         {
             GameObject popUp = Instantiate(Icons[3], targetPos[3].transform.localPosition, Quaternion.identity, feedbackParent);
             popUp.transform.localPosition = targetPos[3].transform.localPosition + new Vector3(0, 200, -1000);
-            int randomState = Random.Range(crownTaskNum, 3 * crownTaskNum + 1);
-            popUp.transform.GetChild(1).GetComponent<Text>().text = "-" + randomState.ToString() + " PANIC!";
+            int panicDrop = Random.Range(crownTaskNum, 3 * crownTaskNum + 1);
+            popUp.transform.GetChild(1).GetComponent<Text>().text = "-" + panicDrop.ToString() + " PANIC!";
 
             Destroy(popUp, 3f);
-            panicBar.fillAmount -= randomState / 34f;
+            panicBar.fillAmount -= panicDrop / 34f;
         }
     }
 
